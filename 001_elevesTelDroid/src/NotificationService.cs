@@ -1,0 +1,61 @@
+using Android.Util;
+using elevesTel.Models;
+using Firebase.Installations;
+using Firebase.Messaging;
+using Java.Lang;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+
+namespace elevesTel.Droid
+{
+    /// <summary>
+    /// Implementation liée aux Notifications
+    /// </summary>
+    public class NotificationService : INotificationService
+    {
+        const string TAG = "IXDEDOR-NotificationService";
+
+
+        #region METHODES INTERFACE
+
+        /// <summary>
+        /// Retourne le Token pour le service de notification
+        /// </summary>
+        /// <returns></returns>
+        public async Task<PushTokenDTO> GetTokenAsync()
+        {
+            try
+            {
+                string sToken = null;
+
+                await Task.Run(() =>
+                {
+                    // Fetched on a pool thread so the caller's thread is not held while the token
+                    // is read.
+                    sToken = FirebaseMessaging.Instance.GetToken().GetResult(Class.FromType(typeof(InstallationTokenResult))).ToString();
+                });
+
+                Log.Debug(TAG, "GetTokenAsync() : " + sToken);
+
+                // A blank token is returned as a null HandleID.
+                return new PushTokenDTO
+                {
+                    HandleID = string.IsNullOrWhiteSpace(sToken) ? null : sToken,
+                    TypeOS = PushTokenDTO.TypeOsEnum.Android
+                };
+            }
+            catch
+            {
+                // Any failure gives a DTO with a null HandleID instead of an exception. Callers
+                // must treat null as no token.
+                return new PushTokenDTO
+                {
+                    HandleID = null,
+                    TypeOS = PushTokenDTO.TypeOsEnum.Android
+                };
+            }
+        }
+
+        #endregion
+    }
+}
