@@ -7,6 +7,8 @@ using Android;
 using Android.Content.PM;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(elevesTel.Droid.FileUtilsService))]
+
 namespace elevesTel.Droid
 {
     /// <summary>

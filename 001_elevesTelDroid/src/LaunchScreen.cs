@@ -13,7 +13,7 @@ namespace elevesTel.Droid
     /// NoHistory drops this screen from the back stack once it is left, so Back never returns to
     /// it.
     /// </summary>
-    [Activity(Theme = "@style/MainTheme.LaunchScreen", MainLauncher = false, NoHistory = true, Icon = "@mipmap/icon", Label = "Sarool")]
+    [Activity(Theme = "@style/MainTheme.LaunchScreen", MainLauncher = true, NoHistory = true, Icon = "@mipmap/icon", Label = "Sarool")]
     public class LaunchScreen : AppCompatActivity
     {
         static readonly string TAG = "IXDEDOR-LaunchScreen";

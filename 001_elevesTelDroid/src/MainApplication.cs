@@ -5,6 +5,7 @@ using Plugin.CurrentActivity;
 
 namespace elevesTel.Droid
 {
+    [Application]
     public class MainApplication : Application
     {
         public MainApplication(IntPtr handle, JniHandleOwnership transer) :base(handle, transer) { }

@@ -6,6 +6,8 @@ using Java.Lang;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(elevesTel.Droid.NotificationService))]
+
 namespace elevesTel.Droid
 {
     /// <summary>
