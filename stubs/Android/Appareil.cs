@@ -162,12 +162,12 @@ namespace Android.App
                 case "tap":
                     ((IMenuItemController)page?.ToolbarItems.FirstOrDefault(i => i.Text == valeur))?.Activate();
                     break;
-                case "push":
+                case "push" when PlayServices:
                     var corps = string.Join(" ", mots.Where(m => !m.Contains('=')));
                     var donnees = mots.Where(m => m.Contains('=')).Select(m => m.Split('=', 2)).ToDictionary(d => d[0], d => d[1]);
                     ServicePush().OnMessageReceived(new RemoteMessage(corps == "" ? null : new RemoteMessage.Notification(corps), donnees));
                     break;
-                case "token":
+                case "token" when PlayServices:
                     File.WriteAllText(FichierJeton, valeur);
                     ServicePush().OnNewToken(valeur);
                     break;
