@@ -41,7 +41,6 @@ namespace UIKit
 
 namespace Xamarin.Forms
 {
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : Attribute
     {
         public ExportRendererAttribute(Type handler, Type target)
