@@ -4,9 +4,7 @@ using Android.OS;
 using Android.Util;
 
 using AndroidX.Core.App;
-using Firebase.Installations;
 using Firebase.Messaging;
-using Java.Lang;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -27,7 +25,7 @@ namespace elevesTel.Droid
             base.OnNewToken(p0);
 
             // The token is only logged here. It is neither stored nor sent.
-            string msg = FirebaseMessaging.Instance.GetToken().GetResult(Class.FromType(typeof(InstallationTokenResult))).ToString();
+            string msg = p0;
             Log.Debug(TAG, "OnNewToken(" + p0 + ") : " + msg);
         }
 
@@ -42,7 +40,7 @@ namespace elevesTel.Droid
             base.OnMessageReceived(message);
 
             // Envoie la notification Firebase vers le Notification Channel pour permettre l'envoi de la notification
-            SendNotification(message.GetNotification().Body, message.Data);
+            SendNotification(message.GetNotification()?.Body, message.Data);
         }
 
         /// <summary>
@@ -66,7 +64,7 @@ namespace elevesTel.Droid
             }
 
             // Fixe l'action si l'élève clique sur le message
-            var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
             // Et le canal par lequel la notification sera émise : identifiant, titre, message et évènement à donner si clic
             var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.CHANNEL_ID)
                                       .SetSmallIcon(Resource.Drawable.ic_notification)

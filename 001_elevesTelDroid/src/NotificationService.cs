@@ -1,8 +1,6 @@
 using Android.Util;
 using elevesTel.Models;
-using Firebase.Installations;
 using Firebase.Messaging;
-using Java.Lang;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 
@@ -32,9 +30,9 @@ namespace elevesTel.Droid
 
                 await Task.Run(() =>
                 {
-                    // Fetched on a pool thread so the caller's thread is not held while the token
-                    // is read.
-                    sToken = FirebaseMessaging.Instance.GetToken().GetResult(Class.FromType(typeof(InstallationTokenResult))).ToString();
+                    // Awaited on a pool thread so the caller's thread is not held until the token
+                    // comes.
+                    sToken = Android.Gms.Tasks.TasksClass.Await(FirebaseMessaging.Instance.GetToken()).ToString();
                 });
 
                 Log.Debug(TAG, "GetTokenAsync() : " + sToken);

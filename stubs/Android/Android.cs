@@ -37,14 +37,6 @@ namespace Android.Util
     }
 }
 
-namespace Java.Lang
-{
-    public class Class
-    {
-        public static Class FromType(Type type) => new Class();
-    }
-}
-
 namespace Java.IO
 {
     public class File
@@ -287,12 +279,18 @@ namespace Android.App
         }
     }
 
-    public enum PendingIntentFlags { Immutable = 0x4000000 }
+    public enum PendingIntentFlags { Immutable = 0x4000000, UpdateCurrent = 0x8000000 }
 
     public class PendingIntent
     {
+        static readonly Dictionary<int, PendingIntent> existants = new Dictionary<int, PendingIntent>();
+
         public Intent Intent { get; private set; }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
+        /// <summary>
+        /// Comme Android : celui du même code resert, avec ses extras, sauf avec UpdateCurrent
+        /// </summary>
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
+            existants.TryGetValue(requestCode, out var attente) && !flags.HasFlag(PendingIntentFlags.UpdateCurrent) ? attente : existants[requestCode] = new PendingIntent { Intent = intent };
     }
 }

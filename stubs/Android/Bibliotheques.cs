@@ -99,19 +99,18 @@ namespace Android.Gms.Common
 
 namespace Android.Gms.Tasks
 {
+    /// <summary>
+    /// Tâche que le service achève plus tard, sur le thread principal
+    /// </summary>
     public class Task
     {
-        readonly object resultat;
-
-        public Task(object resultat) { this.resultat = resultat; }
-
-        public object GetResult(Java.Lang.Class type) => resultat ?? throw new InvalidOperationException("La tâche a échoué");
+        internal readonly System.Threading.Tasks.TaskCompletionSource<object> Fin = new System.Threading.Tasks.TaskCompletionSource<object>();
     }
-}
 
-namespace Firebase.Installations
-{
-    public class InstallationTokenResult { }
+    public static class TasksClass
+    {
+        public static object Await(Task task) => task.Fin.Task.Result ?? throw new InvalidOperationException("La tâche a échoué");
+    }
 }
 
 namespace Firebase.Messaging
@@ -123,7 +122,12 @@ namespace Firebase.Messaging
         /// <summary>
         /// Le jeton de l'appareil, qui ne s'obtient pas sans Play services
         /// </summary>
-        public Android.Gms.Tasks.Task GetToken() => new Android.Gms.Tasks.Task(Appareil.Courant.PlayServices ? Appareil.Courant.Jeton : null);
+        public Android.Gms.Tasks.Task GetToken()
+        {
+            var tache = new Android.Gms.Tasks.Task();
+            Appareil.Poster(() => tache.Fin.SetResult(Appareil.Courant.PlayServices ? Appareil.Courant.Jeton : null));
+            return tache;
+        }
     }
 
     public class RemoteMessage

@@ -81,14 +81,16 @@ namespace elevesTel.Tests
             var appareil = Demarrer(Nouveau());
             appareil.Executer("push Bonjour ecole=A12 lecon=3");
             Assert.Equal("[fr_ixdedor_sarool] Sarool : Bonjour -> MainActivity [ecole, A12] [lecon, 3]", appareil.Notifications.Shown[MainActivity.NOTIFICATION_ID].ToString());
+            appareil.Executer("push ecole=B7");
+            Assert.Equal("[fr_ixdedor_sarool] Sarool :  -> MainActivity [ecole, B7]", appareil.Notifications.Shown[MainActivity.NOTIFICATION_ID].ToString());
         }
 
         [Fact]
         public async Task JetonPush()
         {
-            var appareil = Demarrer(Nouveau());
+            Demarrer(Nouveau()).Executer("token neuf");
             var jeton = await DependencyService.Get<INotificationService>().GetTokenAsync();
-            Assert.Equal((appareil.Jeton, PushTokenDTO.TypeOsEnum.Android), (jeton.HandleID, jeton.TypeOS));
+            Assert.Equal(("neuf", PushTokenDTO.TypeOsEnum.Android), (jeton.HandleID, jeton.TypeOS));
 
             Demarrer(Nouveau(), "--no-play-services");
             Assert.Null((await DependencyService.Get<INotificationService>().GetTokenAsync()).HandleID);
