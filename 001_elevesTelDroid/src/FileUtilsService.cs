@@ -5,6 +5,7 @@ using elevesTel.Models;
 using Plugin.CurrentActivity;
 using Android;
 using Android.Content.PM;
+using Android.OS;
 using Xamarin.Essentials;
 
 [assembly: Xamarin.Forms.Dependency(typeof(elevesTel.Droid.FileUtilsService))]
@@ -75,14 +76,16 @@ namespace elevesTel.Droid
         public bool StartNativeRequestPermission()
         {
             var x = Platform.CurrentActivity;
+            // Avant l'API 33, les médias relèvent de READ_EXTERNAL_STORAGE
+            string permission = Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu ? Manifest.Permission.ReadMediaImages : Manifest.Permission.ReadExternalStorage;
 
-            if (ContextCompat.CheckSelfPermission(x, Manifest.Permission.ReadMediaImages) != Permission.Granted)
+            if (ContextCompat.CheckSelfPermission(x, permission) != Permission.Granted)
             {
                 // The request is asynchronous, so the check below sees the state before the user
                 // answers. A first call returns true only if the permission was already granted.
-                ActivityCompat.RequestPermissions(x, new string[] { Manifest.Permission.ReadMediaImages }, 100);
+                ActivityCompat.RequestPermissions(x, new string[] { permission }, 100);
             }
-            return ContextCompat.CheckSelfPermission(x, Manifest.Permission.ReadMediaImages) == Permission.Granted;
+            return ContextCompat.CheckSelfPermission(x, permission) == Permission.Granted;
 
         }
     }

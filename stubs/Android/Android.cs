@@ -16,6 +16,7 @@ namespace Android
         {
             public const string PostNotifications = "android.permission.POST_NOTIFICATIONS";
             public const string ReadMediaImages = "android.permission.READ_MEDIA_IMAGES";
+            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
         }
     }
 }

@@ -126,7 +126,8 @@ namespace Android.App
         {
             if (!Refuser)
             {
-                Permissions.UnionWith(permissions);
+                // READ_MEDIA_IMAGES n'existe qu'à partir de l'API 33
+                Permissions.UnionWith(permissions.Where(p => Sdk >= 33 || p != Manifest.Permission.ReadMediaImages));
             }
             var resultats = permissions.Select(activite.CheckSelfPermission).ToArray();
             Console.WriteLine($"appareil: permissions {string.Join(", ", permissions)} : {string.Join(", ", resultats)}");

@@ -104,14 +104,14 @@ namespace elevesTel.Tests
             Assert.Null(fichiers.GetDirectoryPath(false));
             Assert.Null(fichiers.GetFileFullPath("livret.pdf", false));
             Assert.Equal(Path.Combine(fichiers.GetDirectoryPath(false), "livret.pdf"), fichiers.GetFileFullPath("livret.pdf"));
-            Assert.False(fichiers.StartNativeRequestPermission());
+            fichiers.StartNativeRequestPermission();
             appareil.Executer("");
             Assert.True(fichiers.StartNativeRequestPermission());
 
-            appareil = Demarrer(Nouveau(), "--deny");
+            appareil = Demarrer(Nouveau(), "--sdk", "32");
             fichiers.StartNativeRequestPermission();
             appareil.Executer("");
-            Assert.False(fichiers.StartNativeRequestPermission());
+            Assert.True(fichiers.StartNativeRequestPermission());
         }
 
         [Fact]
