@@ -91,7 +91,7 @@ namespace elevesTel.Droid
             MessagingCenter.Subscribe<MsgDemarrer>(this, "BgDownload_Demarrer", (message) =>
             {
                 // If the service is already running, StartService calls OnStartCommand again,
-                // which starts a second download task with a new cancellation source.
+                // which starts a second download task with the same cancellation source.
                 var startServiceIntent = new Intent(this, typeof(TelechargementEnArrierePlanService));
                 StartService(startServiceIntent);
             });

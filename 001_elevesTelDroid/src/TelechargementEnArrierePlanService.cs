@@ -25,9 +25,9 @@ namespace elevesTel.Droid
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
-            // A new source is made on every start command and replaces the previous one. OnDestroy
-            // therefore cancels only the latest download.
-            _cts = new CancellationTokenSource();
+            // One source serves every start command of the service, so OnDestroy cancels every
+            // download.
+            _cts ??= new CancellationTokenSource();
 
             // Because the token is passed here too, a source cancelled before the task starts
             // keeps the body, and its finally, from running.
