@@ -75,17 +75,17 @@ namespace elevesTel.Droid
         /// </summary>
         public bool StartNativeRequestPermission()
         {
-            var x = Platform.CurrentActivity;
+            var activite = Platform.CurrentActivity;
             // Avant l'API 33, les médias relèvent de READ_EXTERNAL_STORAGE
             string permission = Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu ? Manifest.Permission.ReadMediaImages : Manifest.Permission.ReadExternalStorage;
 
-            if (ContextCompat.CheckSelfPermission(x, permission) != Permission.Granted)
+            if (ContextCompat.CheckSelfPermission(activite, permission) != Permission.Granted)
             {
                 // The request is asynchronous, so the check below sees the state before the user
                 // answers. A first call returns true only if the permission was already granted.
-                ActivityCompat.RequestPermissions(x, new string[] { permission }, 100);
+                ActivityCompat.RequestPermissions(activite, new string[] { permission }, 100);
             }
-            return ContextCompat.CheckSelfPermission(x, permission) == Permission.Granted;
+            return ContextCompat.CheckSelfPermission(activite, permission) == Permission.Granted;
 
         }
     }

@@ -80,10 +80,10 @@ namespace elevesTel.Droid
             // POST_NOTIFICATIONS is a runtime permission only from API 33 (Tiramisu). Below that,
             // nothing is asked. The result comes back through OnRequestPermissionsResult with
             // request code 0.
-            var valeur = new string[] { Android.Manifest.Permission.PostNotifications };
-            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu && CheckSelfPermission(valeur[0]) != Permission.Granted)
+            var permissions = new string[] { Android.Manifest.Permission.PostNotifications };
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu && CheckSelfPermission(permissions[0]) != Permission.Granted)
             {
-                RequestPermissions(valeur, 0);
+                RequestPermissions(permissions, 0);
             }
 
 

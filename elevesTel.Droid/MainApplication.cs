@@ -8,7 +8,7 @@ namespace elevesTel.Droid
     [Application]
     public class MainApplication : Application
     {
-        public MainApplication(IntPtr handle, JniHandleOwnership transer) :base(handle, transer) { }
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer) :base(handle, transfer) { }
 
         public override void OnCreate()
         {

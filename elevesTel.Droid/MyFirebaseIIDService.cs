@@ -19,14 +19,13 @@ namespace elevesTel.Droid
         /// <summary>
         /// redemande d'un Token
         /// </summary>
-        /// <param name="p0"></param>
-        public override void OnNewToken(string p0)
+        /// <param name="token"></param>
+        public override void OnNewToken(string token)
         {
-            base.OnNewToken(p0);
+            base.OnNewToken(token);
 
             // The token is only logged here. It is neither stored nor sent.
-            string msg = p0;
-            Log.Debug(TAG, "OnNewToken(" + p0 + ") : " + msg);
+            Log.Debug(TAG, "OnNewToken(" + token + ") : " + token);
         }
 
         /// <summary>
