@@ -64,7 +64,7 @@ namespace Android.App
         public Application Application { get; private set; }
         public Activity Activite { get; private set; }
         public AlertDialog Dialogue { get; internal set; }
-        public Xamarin.Forms.Application Formulaires { get; internal set; }
+        public Xamarin.Forms.Application FormsApplication { get; internal set; }
         string FichierJeton => Path.Combine(Dossier, "jeton");
         public string Jeton => File.ReadAllText(FichierJeton);
 
@@ -154,7 +154,7 @@ namespace Android.App
         void Commande(string nom, string valeur)
         {
             var mots = valeur.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            var page = Formulaires?.MainPage is NavigationPage navigation ? navigation.CurrentPage : Formulaires?.MainPage;
+            var page = FormsApplication?.MainPage is NavigationPage navigation ? navigation.CurrentPage : FormsApplication?.MainPage;
             switch (nom)
             {
                 case "tap" when Dialogue != null:

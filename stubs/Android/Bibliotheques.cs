@@ -203,7 +203,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
     {
-        protected void LoadApplication(Xamarin.Forms.Application application) => Appareil.Courant.Formulaires = application;
+        protected void LoadApplication(Xamarin.Forms.Application application) => Appareil.Courant.FormsApplication = application;
     }
 }
 

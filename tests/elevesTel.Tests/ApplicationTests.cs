@@ -17,9 +17,9 @@ using Xunit;
 namespace elevesTel.Tests
 {
     /// <summary>
-    /// Les jobs de l'application, sur l'appareil de remplacement comme au démarrage
+    /// Les fonctions de l'application, sur l'appareil de remplacement comme au démarrage
     /// </summary>
-    public class JobsTests
+    public class ApplicationTests
     {
         static string Nouveau() => Directory.CreateTempSubdirectory().FullName;
 
@@ -28,12 +28,12 @@ namespace elevesTel.Tests
         {
             var appareil = new Appareil(options.Append("--data").Append(dossier).ToArray());
             appareil.Demarrer(typeof(MainActivity).Assembly);
-            Assert.True(SpinWait.SpinUntil(() => appareil.Formulaires != null, 10000));
+            Assert.True(SpinWait.SpinUntil(() => appareil.FormsApplication != null, 10000));
             appareil.Executer("");
             return appareil;
         }
 
-        static ContentPage Accueil(Appareil appareil) => (ContentPage)((NavigationPage)appareil.Formulaires.MainPage).CurrentPage;
+        static ContentPage Accueil(Appareil appareil) => (ContentPage)((NavigationPage)appareil.FormsApplication.MainPage).CurrentPage;
 
         // Sert sur ce port des fichiers de tailles différentes, nommés 000, 001...
         static string Serveur(int nombre, int port)
