@@ -127,7 +127,7 @@ namespace Android.App
             if (!Refuser)
             {
                 // READ_MEDIA_IMAGES n'existe qu'à partir de l'API 33
-                Permissions.UnionWith(permissions.Where(p => Sdk >= 33 || p != Manifest.Permission.ReadMediaImages));
+                Permissions.UnionWith(permissions.Where(p => Sdk >= (int)Android.OS.BuildVersionCodes.Tiramisu || p != Manifest.Permission.ReadMediaImages));
             }
             var resultats = permissions.Select(activite.CheckSelfPermission).ToArray();
             Console.WriteLine($"appareil: permissions {string.Join(", ", permissions)} : {string.Join(", ", resultats)}");

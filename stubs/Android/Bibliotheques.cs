@@ -2,6 +2,7 @@
 // AndroidX, Play services, Firebase, Xamarin.Essentials.Platform, Plugin.CurrentActivity,
 // Plugin.Permissions and Xamarin.Forms' Android platform; each works on the stand-in device (Appareil).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -134,13 +135,13 @@ namespace Firebase.Messaging
     {
         readonly Notification notification;
 
-        public RemoteMessage(Notification notification, System.Collections.Generic.IDictionary<string, string> data)
+        public RemoteMessage(Notification notification, IDictionary<string, string> data)
         {
             this.notification = notification;
             Data = data;
         }
 
-        public System.Collections.Generic.IDictionary<string, string> Data { get; }
+        public IDictionary<string, string> Data { get; }
 
         public Notification GetNotification() => notification;
 
