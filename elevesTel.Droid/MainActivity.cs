@@ -183,7 +183,7 @@ namespace elevesTel.Droid
 
 
         /// <summary>
-        /// Vérífie la disponibilité de Google Play Services (voir pour Lite)
+        /// Vérifie la disponibilité de Google Play Services (voir pour Lite)
         /// </summary>
         /// <returns>Vrai si Google Play Services est disponible</returns>
         public bool IsPlayServicesAvailable()
